@@ -15,6 +15,7 @@ public  class ZenvoFen
     public static string serverip;
     public static string serverUser;
     public static string serverDb;
+    public static string serverInter;
 
     public ZenvoFen()
 	{
@@ -51,7 +52,7 @@ public  class ZenvoFen
 
     public string GetSqlInter()
     {
-        string vSqlStr = "server=203.0.113.10;database=example_db;uid=example_user;pwd=<password>";
+        string vSqlStr = "server=" + serverInter + ";database=example_db;uid=example_user;pwd=<password>";
         return vSqlStr;
     }
 

@@ -48,21 +48,21 @@ namespace KsSubSys
         public static string Start_ctbl="";   //试卷难度比例
 
         //临时的是
-        protected static string ParamSlot1="";
-        protected static string ParamSlot2="";
-        protected static string ParamSlot3="";
-        protected static string ParamSlot4="";
-        protected static string ParamSlot5="";
-        protected static string ParamSlot6="";
-        protected static string ParamSlot7="";
-        protected static string ParamSlot8="";
-        protected static string ParamSlot9="";
-        protected static string ParamSlot10="";
-        protected static string ParamSlot11="";
-        protected static string ParamSlot12="";
-        protected static string ParamSlot13="";
-        protected static string ParamSlot14="";
-        protected static string ParamSlot15="";
+        protected static string pam1="";
+        protected static string pam2="";
+        protected static string pam3="";
+        protected static string pam4="";
+        protected static string pam5="";
+        protected static string pam6="";
+        protected static string pam7="";
+        protected static string pam8="";
+        protected static string pam9="";
+        protected static string pam10="";
+        protected static string pam11="";
+        protected static string pam12="";
+        protected static string pam13="";
+        protected static string pam14="";
+        protected static string pam15="";
         protected static string TempPam="";
         protected static int tishu=0;         //选的题数
 
@@ -157,6 +157,11 @@ protected static string tj_SJID;
 					{
 						i = strLine.IndexOf("=",0,strLine.Length);
 						if (i>-1)ZenvoFen.serverUser = strLine.Substring(i+1,strLine.Length-i-1);
+					}
+					if(strLine.Trim().ToUpper().StartsWith("SERVERINTER"))
+					{
+						i = strLine.IndexOf("=",0,strLine.Length);
+						if (i>-1)ZenvoFen.serverInter = strLine.Substring(i+1,strLine.Length-i-1);
 					}
 					
 					
@@ -311,8 +316,8 @@ protected static string tj_SJID;
                 
                 DataRowView drv=aview[0];
                 User_ID=drv[0].ToString();
-                User_Name=syspublic.TextWordPass(drv[1].ToString());
-                User_Pass=syspublic.TextWordPass(drv[2].ToString());
+                User_Name=TextWordPass(drv[1].ToString());
+                User_Pass=TextWordPass(drv[2].ToString());
                 User_Zname=drv[3].ToString();
                 User_bm=drv[4].ToString();
                 User_tkqx=drv[5].ToString();
