@@ -106,20 +106,20 @@ class SqlServerStub
 
 	static void Send(Stream s, byte[] data, int packetSize)
 	{
-		int step = packetSize - 8;
-		for (int at = 0, id = 1; at < data.Length || at == 0; at += step, id++)
+		int at = 0, id = 1;
+		do
 		{
-			int n = Math.Min(step, data.Length - at);
+			int n = Math.Min(packetSize - 8, data.Length - at);
 			byte[] p = new byte[n + 8];
 			p[0] = 0x04;
 			p[1] = (byte)(at + n >= data.Length ? 1 : 0);
 			p[2] = (byte)((n + 8) >> 8);
 			p[3] = (byte)(n + 8);
-			p[6] = (byte)id;
+			p[6] = (byte)id++;
 			Array.Copy(data, at, p, 8, n);
 			s.Write(p, 0, p.Length);
-			if (n == 0) break;
-		}
+			at += n;
+		} while (at < data.Length);
 	}
 
 	static void PreLogin(BinaryWriter w)
