@@ -140,6 +140,17 @@ class Tests : StartRun
 		Check(ds != null && Count("OperateLog") == before + 2, "SqlStroreSearch with its own separator ran the procedure");
 		Check(db.SqlStroreSearch("Insert_Operate", "@User_ID,1,2") == null, "a pair of three parts gives null");
 		Check(db.SqlStroreSearch("NoSuchProcedure", "@a,1") == null, "an unknown procedure gives null");
+		Check(db.SqlStroreInUpDel("Insert_Operate", "@User_ID,7|@DO_COM,pc|@DO_IP,ip|@DO_Event,e") != null && db.SqlStroreInUpDel("NoSuchProcedure", "@a,1") == null, "SqlStroreInUpDel tells a failure from a success");
+		ZenvoFen.serverip = Server + ";Max Pool Size=1;Connect Timeout=2";
+		try
+		{
+			db.SqlStroreInUpDel("Insert_Operate", "@User_ID,9|@DO_COM,pc|@DO_IP,ip|@DO_Event,e");
+			Check(db.ReturnRowCount("select count(*) from OperateLog where User_ID=9") == 1, "SqlStroreInUpDel gives its connection back to the pool");
+		}
+		finally
+		{
+			UseStub();
+		}
 	}
 
 	static void ReturSQLintCounts()

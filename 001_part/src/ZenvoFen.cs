@@ -327,7 +327,7 @@ public  class ZenvoFen
         }
         catch (Exception)
         {
-            return "0";
+            return null;
         }
         finally
         {
@@ -450,10 +450,11 @@ public  class ZenvoFen
         {
             return vResult;
         }
+        SqlConnection vConn = null;
         try
         {
             SqlCommand vCmd = new SqlCommand();
-            SqlConnection vConn = GetSqlConn();
+            vConn = GetSqlConn();
             if (vConn == null)
             {
                 return null;
@@ -473,11 +474,18 @@ public  class ZenvoFen
                 vCmd.Parameters.AddWithValue(vPair[0], vPair[1]);
             }
             vCmd.Connection.Open();
-            vCmd.ExecuteNonQuery();
+            vResult = vCmd.ExecuteNonQuery();
             vCmd.Dispose();
         }
         catch (Exception)
         {
+        }
+        finally
+        {
+            if (vConn != null)
+            {
+                vConn.Close();
+            }
         }
         return vResult;
     }
@@ -489,10 +497,11 @@ public  class ZenvoFen
         {
             return vResult;
         }
+        SqlConnection vConn = null;
         try
         {
             SqlCommand vCmd = new SqlCommand();
-            SqlConnection vConn = GetSqlConn();
+            vConn = GetSqlConn();
             if (vConn == null)
             {
                 return vResult;
@@ -522,6 +531,13 @@ public  class ZenvoFen
         {
             MessageBox.Show("网络忙，数据操作失败！", "操作提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
+        finally
+        {
+            if (vConn != null)
+            {
+                vConn.Dispose();
+            }
+        }
         return vResult;
     }
 
@@ -532,9 +548,10 @@ public  class ZenvoFen
         {
             return vResult;
         }
+        SqlConnection vConn = null;
         try
         {
-            SqlConnection vConn = GetSqlConn();
+            vConn = GetSqlConn();
             vConn.Open();
             SqlCommand vCmd = new SqlCommand(SQLName, vConn);
             int vAffected = vCmd.ExecuteNonQuery();
@@ -549,6 +566,13 @@ public  class ZenvoFen
         {
             MessageBox.Show(ex.Message, "操作提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
+        finally
+        {
+            if (vConn != null)
+            {
+                vConn.Dispose();
+            }
+        }
         return vResult;
     }
 
@@ -560,9 +584,10 @@ public  class ZenvoFen
             return vResult;
         }
         int vAffected = 0;
+        SqlConnection vConn = null;
         try
         {
-            SqlConnection vConn = GetSqlConn();
+            vConn = GetSqlConn();
             vConn.Open();
             SqlCommand vCmd = new SqlCommand(SQLName, vConn);
             vAffected = vCmd.ExecuteNonQuery();
@@ -573,6 +598,13 @@ public  class ZenvoFen
         catch (Exception)
         {
             vResult = vAffected;
+        }
+        finally
+        {
+            if (vConn != null)
+            {
+                vConn.Dispose();
+            }
         }
         return vResult;
     }

@@ -187,6 +187,7 @@ protected static string tj_SJID;
 			  Application.Run(new Form1());
 			else
 				MessageBox.Show("育仁助教应用程序已经启动!","系统提示",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+			GC.KeepAlive(m);
         }
 
         //*服务器使用期限控制，程序中登录页面前运行
@@ -493,10 +494,10 @@ protected static string tj_SJID;
         //*此方法目的向网站传输用户信息
         protected void inter_pro_user()
         {
+            SqlConnection sqlConn=null;
             try
             {
                 ZenvoFen ct=new ZenvoFen();
-                SqlConnection sqlConn=null;
                 SqlCommand cmd=null;
                 string css="insert into producte_user values (@User_Name,@Host_IP,@Host_Name,@Producte_Work,@Producte_Name,@User_Zname,@Do_Time)";
                 sqlConn=new SqlConnection(ct.GetSqlInter());
@@ -513,15 +514,19 @@ protected static string tj_SJID;
             }
             catch
             {}
+            finally
+            {
+                if(sqlConn!=null) sqlConn.Close();
+            }
         }
 
         //*此方法记录系统错误信息
         protected static void inter_pro_worry(string message,string fromName)
         {
+            SqlConnection sqlConn=null;
             try
             {
                 ZenvoFen ct=new ZenvoFen();
-                SqlConnection sqlConn=null;
                 SqlCommand cmd=null;
                 string css="insert into Sysworry values (@Message,@Do_Time,@From_Name)";
                 sqlConn=new SqlConnection(ct.GetSqlInter());
@@ -534,6 +539,10 @@ protected static string tj_SJID;
             }
             catch
             {}
+            finally
+            {
+                if(sqlConn!=null) sqlConn.Close();
+            }
         }
         #endregion
 	}

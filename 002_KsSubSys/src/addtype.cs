@@ -267,13 +267,13 @@ namespace KsSubSys
 			{
 				if(comboBox1.SelectedValue.ToString()!="0")
 				{
-					if(Temp_Type.IndexOf(comboBox1.SelectedValue.ToString())<=-1)
+					if((Temp_Type+"|").IndexOf("|"+comboBox1.SelectedValue.ToString()+"|")<=-1)
 					{
                         ndrate=nd1.Text;
 						if(UpDown1.Value>0)
 						{
 							numid=Convert.ToInt32(UpDown1.Value.ToString());
-							if(textBox1.Text.Length>1)
+							if(textBox1.Text.Length>0)
 								title=textBox1.Text.ToString();
 							else
 							    title=syspublic.comboboxtext(comboBox1,comboBox1.SelectedValue.ToString());

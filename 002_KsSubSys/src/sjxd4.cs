@@ -507,7 +507,7 @@ namespace KsSubSys
 				// Single quotes are doubled so the category code stays inside the SQL string
 				// literal.
 				a1=Sjxd4_Sjchou(s[2],ts[i4]," and (sub_cbh='" + a_ctfw[i4].Replace("'","''") + "')",s[3]);
-				if(a1.Length>1) TkReturn=TkReturn + "," + a1;		
+				if(a1.Length>0 && a1!="0") TkReturn=TkReturn + "," + a1;		
 			}
 			if(TkReturn.Length>1) return TkReturn.Substring(1).ToString();
 			else return "0";
