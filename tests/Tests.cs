@@ -17,6 +17,9 @@ class Tests : StartRun
 	[STAThread]
 	static int Main()
 	{
+		// Opens the display before the stand-in and the data tests start their threads; opened
+		// after them, Mono's first connection to Xvfb now and then failed.
+		new Form().Dispose();
 		string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
 		string db = Path.Combine(Path.GetTempPath(), "kssubsys-test-" + Guid.NewGuid().ToString("N") + ".db");
 		Process stub = Process.Start(new ProcessStartInfo("mono", "\"" + root + "/stubs/SqlServerStub/bin/Release/net48/SqlServerStub.exe\" \"" + db + "\" \"" + root + "/002_KsSubSys/KsSubSys.sql\" 14333") { UseShellExecute = false, RedirectStandardOutput = true });
