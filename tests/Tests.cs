@@ -22,7 +22,7 @@ class Tests : StartRun
 		new Form().Dispose();
 		string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
 		string db = Path.Combine(Path.GetTempPath(), "kssubsys-test-" + Guid.NewGuid().ToString("N") + ".db");
-		Process stub = Process.Start(new ProcessStartInfo("mono", "\"" + root + "/stubs/SqlServerStub/bin/Release/net48/SqlServerStub.exe\" \"" + db + "\" \"" + root + "/002_KsSubSys/KsSubSys.sql\" 14333") { UseShellExecute = false, RedirectStandardOutput = true });
+		Process stub = Process.Start(new ProcessStartInfo("mono", "\"" + root + "/stubs/SqlServerStub/bin/Release/net48/SqlServerStub.exe\" \"" + db + "\" \"" + root + "/KsSubSys/KsSubSys.sql\" 14333") { UseShellExecute = false, RedirectStandardOutput = true });
 		try
 		{
 			stub.StandardOutput.ReadLine();
