@@ -239,7 +239,7 @@ namespace KsSubSys
 			this.Name = "sjxd4";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "试卷生成向导";
-			this.Load += new System.EventHandler(this.sjxd1_Load);
+			this.Load += new System.EventHandler(this.sjxd4_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.groupBox4.ResumeLayout(false);
 			this.groupBox3.ResumeLayout(false);
@@ -251,7 +251,7 @@ namespace KsSubSys
 		/// <summary>
 		/// sjxd4_Load 综合页面加载 。 
 		/// </summary>
-		private void sjxd1_Load(object sender, System.EventArgs e)
+		private void sjxd4_Load(object sender, System.EventArgs e)
 		{
 			// Resets the shared wizard choices to match the form's defaults: random selection
 			// (radioBut2 starts checked) and not shared.
@@ -515,18 +515,18 @@ namespace KsSubSys
 		/// <summary>
 		///  ReturnChouNum 返回抽取试题数值 。 
 		/// </summary>
-		private int[] ReturnChouNum(string type,int ts,string[] aa,string[] bb)
+		private int[] ReturnChouNum(string type,int ts,string[] a_ctfw,string[] a_ctbl)
 		{
-			int[] Max=new int[aa.Length];
-			int[] tt1=new int[aa.Length];
-			int[] tt2=new int[aa.Length];
+			int[] Max=new int[a_ctfw.Length];
+			int[] tt1=new int[a_ctfw.Length];
+			int[] tt2=new int[a_ctfw.Length];
 			int o=0;
 			for(int k1=0;k1<Max.Length;k1++)
 			{
-				Max[k1]=ReturnMaxType(System.Convert.ToInt32(type),"and (sub_cbh='" + aa[k1].Replace("'","''") + "')","");
+				Max[k1]=ReturnMaxType(System.Convert.ToInt32(type),"and (sub_cbh='" + a_ctfw[k1].Replace("'","''") + "')","");
 				// The cast truncates, e.g. 7 questions at 0.5/0.3/0.2 give 3/2/1; the shortfall of
 				// 1 goes to the first category with spare questions, giving 4/2/1.
-				tt1[k1]=checked((int)(ts * System.Convert.ToDouble(bb[k1])));
+				tt1[k1]=checked((int)(ts * System.Convert.ToDouble(a_ctbl[k1])));
 			}
 			for(int k2=0;k2<Max.Length;k2++)
 			{
@@ -557,14 +557,14 @@ namespace KsSubSys
 			}
 			return tt1;
 		}
-		private string Sjxd4_Sjchou(string m,int b,string c,string k)
+		private string Sjxd4_Sjchou(string type,int ts,string mystr,string ndrate)
 		{
 			string rt="";
 			try
 			{
-                if (b <= 0) return "";
+                if (ts <= 0) return "";
 				int[] nd={19,179,180};
-				string[] a1=k.Split(':');
+				string[] a1=ndrate.Split(':');
 				int[] nd1=new int[3];
 				int[] nd2=new int[3];
 				int[] nd3=new int[3];
@@ -573,10 +573,10 @@ namespace KsSubSys
 				int[] a=new int[150];
 				for(int z=0;z<nd1.Length;z++)
 				{
-					nd1[z]=ReturnMaxType(System.Convert.ToInt32(m),c,nd[z].ToString());
+					nd1[z]=ReturnMaxType(System.Convert.ToInt32(type),mystr,nd[z].ToString());
 					// Percentages split by ':' map to difficulty codes 19, 179 and 180 in order,
 					// e.g. 10 questions at "30:50:20" give 3/5/2.
-					nd2[z]=checked((int)(b * System.Convert.ToDouble(double.Parse(a1[z])/100)));
+					nd2[z]=checked((int)(ts * System.Convert.ToDouble(double.Parse(a1[z])/100)));
 					nd3[z]=nd1[z]-nd2[z];
 					if(nd3[z]<0) nd2[z]=nd1[z];
 				}
@@ -584,9 +584,9 @@ namespace KsSubSys
 				{
 					i=i+nd2[y];
 				}
-				if(i<b)
+				if(i<ts)
 				{
-					for(int y1=0;y1<b-i;y1++)
+					for(int y1=0;y1<ts-i;y1++)
 					{
 						for(int y2=0;y2<nd3.Length;y2++)
 						{
@@ -603,7 +603,7 @@ namespace KsSubSys
 				}
 				for(int z1=0;z1<nd.Length;z1++)
 				{
-					if(nd2[z1]>0) rt=rt + "," + ReturnTs(System.Convert.ToInt32(m),nd[z1],nd2[z1],0,c,"",a,j,0).Substring(1).ToString();
+					if(nd2[z1]>0) rt=rt + "," + ReturnTs(System.Convert.ToInt32(type),nd[z1],nd2[z1],0,mystr,"",a,j,0).Substring(1).ToString();
 				}
 				// When nothing was drawn the result is an empty string, which TkChou skips.
 				if(rt.Length<1) rt="0";

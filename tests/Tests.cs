@@ -312,7 +312,7 @@ class Tests : StartRun
 		ctfw = "01/02";
 		Start_ctbl = "0.6/0.4";
 		sjxd4 d = new sjxd4();
-		Call(d, "sjxd1_Load", d, EventArgs.Empty);
+		Call(d, "sjxd4_Load", d, EventArgs.Empty);
 		return d;
 	}
 
