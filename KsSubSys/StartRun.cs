@@ -141,11 +141,11 @@ protected static string tj_SJID;
 			// 导入系统配置文件
 			string strLine ="";
 			int i;
-			FileInfo intFileInfo=new FileInfo(Application.StartupPath + "\\SET.ini");
-			if (intFileInfo.Exists)
+			FileInfo iniFileInfo=new FileInfo(Application.StartupPath + "\\SET.ini");
+			if (iniFileInfo.Exists)
 			{
-				StreamReader zh1=intFileInfo.OpenText();
-				strLine=zh1.ReadLine();
+				StreamReader reader=iniFileInfo.OpenText();
+				strLine=reader.ReadLine();
 				while(strLine!=null)
 				{
 					if(strLine.Trim().ToUpper().StartsWith("SERVERNAME"))
@@ -171,9 +171,9 @@ protected static string tj_SJID;
 						i = strLine.IndexOf("=",0,strLine.Length);
 						if (i>-1)ZenvoFen.serverDb  = strLine.Substring(i+1,strLine.Length-i-1);
 					}
-					strLine=zh1.ReadLine();
+					strLine=reader.ReadLine();
 				}
-				zh1.Close();
+				reader.Close();
 			}
 			else
 			{
@@ -261,31 +261,30 @@ protected static string tj_SJID;
         /// <summary>
         /// 文字解密，使用系统专有的方法
         /// </summary>
-        /// <param name="pToEncrypt">要解密的文字，为空则输出空</param>
+        /// <param name="pToDecrypt">要解密的文字，为空则输出空</param>
         /// <returns></returns>
-        private static string TextWordPass(string pToEncrypt)
+        private static string TextWordPass(string pToDecrypt)
         {
-            if(pToEncrypt.Length<1)return "";
-            ZenvoFen ts=new ZenvoFen();
+            if(pToDecrypt.Length<1)return "";
+            ZenvoFen db=new ZenvoFen();
             bool b=true;
-            string TempStr=pToEncrypt;
             string temp="";
             string ss="q,w,e,r,t,y,u,i,o,p,a,s,d,f,g,h,j,k,l,z,x,c,v,b,n,m,1,2,3,4,5,6,7,8,9,>,·,-,0";
             string rr="2,o,i,u,y,3,r,9,w,4,l,k,@,h,1,f,5,s,a,6,n,7,c,v,8,z,g,p,t,q,d,m,b,x,e,j,0,>,*";
             string[] s=ss.Split(',');
             string[] r=rr.Split(',');
-            for(int i=0;i<TempStr.Length;i++)
+            for(int i=0;i<pToDecrypt.Length;i++)
             {
                 b=true;
                 for(int j=0;j<s.Length;j++)
-                    if(TempStr.Substring(i,1).ToLower().ToString()==r[j].ToString())   
+                    if(pToDecrypt.Substring(i,1).ToLower()==r[j])   
                     {
                         b=false;
                         temp+=s[j].ToUpper();
                     }
-                if(b)temp+=TempStr.Substring(i,1);
+                if(b)temp+=pToDecrypt.Substring(i,1);
             }
-            return ts.Decrypt(temp,"KEY_HERE");
+            return db.Decrypt(temp,"KEY_HERE");
             
         
         }
@@ -427,10 +426,10 @@ protected static string tj_SJID;
                 if(ps[0]==Menu_Id.ToString())
                 {
                     string[] ah=syspublic.StringSplit(ps[1],">");
-                    Read=ah[0].ToString();
-                    Edit=ah[1].ToString();
-                    Del=ah[2].ToString();
-                    Add=ah[3].ToString();
+                    Read=ah[0];
+                    Edit=ah[1];
+                    Del=ah[2];
+                    Add=ah[3];
                     return true;
                 }
             }
@@ -480,10 +479,8 @@ protected static string tj_SJID;
             try
             {
                 //取得计算机 IP
-                System.Net.IPHostEntry he=new System.Net.IPHostEntry();
-                he = Dns.Resolve(System.Environment.MachineName);
-                string strIP = he.AddressList[0].ToString();
-                return strIP;
+                System.Net.IPHostEntry he = Dns.Resolve(System.Environment.MachineName);
+                return he.AddressList[0].ToString();
             }
             catch
             {
