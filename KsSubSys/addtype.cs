@@ -272,13 +272,13 @@ namespace KsSubSys
                         ndrate=nd1.Text;
 						if(UpDown1.Value>0)
 						{
-							numid=Convert.ToInt32(UpDown1.Value.ToString());
+							numid=Convert.ToInt32(UpDown1.Value);
 							if(textBox1.Text.Length>0)
-								title=textBox1.Text.ToString();
+								title=textBox1.Text;
 							else
 							    title=syspublic.comboboxtext(comboBox1,comboBox1.SelectedValue.ToString());
 							type=comboBox1.SelectedValue.ToString();
-							TempPam=title+"|"+numid+"|"+type+"|"+ndrate+"|"+Convert.ToInt32(textBox2.Text.ToString());
+							TempPam=title+"|"+numid+"|"+type+"|"+ndrate+"|"+Convert.ToInt32(textBox2.Text);
 							this.Close();
 						}
 						else

@@ -260,7 +260,7 @@ namespace KsSubSys
 			StartRun.ts=0;
 			StartRun.sfgx=0;
 			// The question table is picked per subject bank, e.g. Kmtk 3 gives "subject_Kcfl_3".
-			TableName=TableName + StartRun.Kmtk.ToString();
+			TableName=TableName + StartRun.Kmtk;
 		}
 
 		private void button1_Click(object sender, System.EventArgs e)
@@ -320,7 +320,7 @@ namespace KsSubSys
 				{
 					// Substring(1) drops the leading '|' that TkChou puts before every title and
 					// type.
-					Sjpb sjpb=new Sjpb(TkType.Substring(1).ToString(),TkChouQu.ToString(),TkTitle.Substring(1).ToString(),1,0);
+					Sjpb sjpb=new Sjpb(TkType.Substring(1),TkChouQu,TkTitle.Substring(1),1,0);
 					sjpb.Show();
 					this.Dispose();
 				}
@@ -382,7 +382,7 @@ namespace KsSubSys
 							TmpTxt=ReturnTs(type,nd,ts-j,ReadCount,mystr,TmpTxt,a,Count,0);
 						}
 					}
-					return TmpTxt.ToString();
+					return TmpTxt;
 				}
 				else
 				{
@@ -461,12 +461,11 @@ namespace KsSubSys
 		}
 		private string TkChou(string PamStr)
 		{
-			string aa=PamStr;
-			string[] s=aa.Split('|');
+			string[] s=PamStr.Split('|');
 			// Title and type are recorded before the manual check, so the layout gets every
 			// section even when no questions are drawn.
-			TkTitle=TkTitle + "|" + s[0].ToString() + "( 共" + s[4].ToString() + "分 )。 ";
-			TkType=TkType + "|" + s[2].ToString();	
+			TkTitle=TkTitle + "|" + s[0] + "( 共" + s[4] + "分 )。 ";
+			TkType=TkType + "|" + s[2];	
 			if(radioBut1.Checked==true) return "0";
 			string a1="";
 			string TkReturn="";
@@ -478,7 +477,7 @@ namespace KsSubSys
 			{
 				// Shares are scaled to integers only for sorting, e.g. "0.35" becomes 35;
 				// ReturnChouNum reads the original strings.
-				ctbl[i]=System.Convert.ToInt32((System.Convert.ToDouble(a_ctbl[i].ToString()) * 100));
+				ctbl[i]=System.Convert.ToInt32(System.Convert.ToDouble(a_ctbl[i]) * 100);
 			}
 			// Sorts categories by share, largest first, keeping a_ctfw and a_ctbl in step, so any
 			// shortfall top-up in ReturnChouNum goes to the largest share first.
@@ -509,7 +508,7 @@ namespace KsSubSys
 				a1=Sjxd4_Sjchou(s[2],ts[i4]," and (sub_cbh='" + a_ctfw[i4].Replace("'","''") + "')",s[3]);
 				if(a1.Length>0 && a1!="0") TkReturn=TkReturn + "," + a1;		
 			}
-			if(TkReturn.Length>1) return TkReturn.Substring(1).ToString();
+			if(TkReturn.Length>1) return TkReturn.Substring(1);
 			else return "0";
 		}
 		/// <summary>
@@ -576,7 +575,7 @@ namespace KsSubSys
 					nd1[z]=ReturnMaxType(System.Convert.ToInt32(type),mystr,nd[z].ToString());
 					// Percentages split by ':' map to difficulty codes 19, 179 and 180 in order,
 					// e.g. 10 questions at "30:50:20" give 3/5/2.
-					nd2[z]=checked((int)(ts * System.Convert.ToDouble(double.Parse(a1[z])/100)));
+					nd2[z]=checked((int)(ts * double.Parse(a1[z])/100));
 					nd3[z]=nd1[z]-nd2[z];
 					if(nd3[z]<0) nd2[z]=nd1[z];
 				}
@@ -603,15 +602,15 @@ namespace KsSubSys
 				}
 				for(int z1=0;z1<nd.Length;z1++)
 				{
-					if(nd2[z1]>0) rt=rt + "," + ReturnTs(System.Convert.ToInt32(type),nd[z1],nd2[z1],0,mystr,"",a,j,0).Substring(1).ToString();
+					if(nd2[z1]>0) rt=rt + "," + ReturnTs(System.Convert.ToInt32(type),nd[z1],nd2[z1],0,mystr,"",a,j,0).Substring(1);
 				}
 				// When nothing was drawn the result is an empty string, which TkChou skips.
 				if(rt.Length<1) rt="0";
-				return rt.Substring(1).ToString();
+				return rt.Substring(1);
 			}
 			catch(Exception ex)
 			{
-				MessageBox.Show(ex.Message.ToString());
+				MessageBox.Show(ex.Message);
 				if(rt.Length<1)
 				{
 					rt="0";

@@ -214,7 +214,7 @@ public  class ZenvoFen
             int vLast = vParts.GetLength(0) - 1;
             for (int i = 0; i <= vLast; i++)
             {
-                vAdapter = new SqlDataAdapter(vParts[i].ToString(), vConn);
+                vAdapter = new SqlDataAdapter(vParts[i], vConn);
                 vAdapter.Fill(vSet, "SQLSearchTable" + i.ToString());
             }
             vAdapter.Dispose();
