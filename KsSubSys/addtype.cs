@@ -272,7 +272,7 @@ namespace KsSubSys
                         ndrate=nd1.Text;
 						if(UpDown1.Value>0)
 						{
-							numid=Convert.ToInt32(UpDown1.Value);
+							numid=Convert.ToInt32(UpDown1.Value.ToString());
 							if(textBox1.Text.Length>0)
 								title=textBox1.Text;
 							else

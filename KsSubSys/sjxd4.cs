@@ -575,7 +575,7 @@ namespace KsSubSys
 					nd1[z]=ReturnMaxType(System.Convert.ToInt32(type),mystr,nd[z].ToString());
 					// Percentages split by ':' map to difficulty codes 19, 179 and 180 in order,
 					// e.g. 10 questions at "30:50:20" give 3/5/2.
-					nd2[z]=checked((int)(ts * double.Parse(a1[z])/100));
+					nd2[z]=checked((int)(ts * (double.Parse(a1[z])/100)));
 					nd3[z]=nd1[z]-nd2[z];
 					if(nd3[z]<0) nd2[z]=nd1[z];
 				}
